@@ -1404,10 +1404,12 @@ namespace Corrector
             // to 0 (N).
             if (e.ColumnIndex == 4)
             {
-                if (((uint)this.history.Rows[e.RowIndex][4] < 0) || ((uint)this.history.Rows[e.RowIndex][4] > 15))
+                // e.RowIndex counts rows of the sorted, maybe filtered view, so the row is taken from the grid.
+                DataRow row = ((DataRowView)this.grid.Rows[e.RowIndex].DataBoundItem).Row;
+                if (((uint)row[4] < 0) || ((uint)row[4] > 15))
                 {
                     MessageBox.Show("Invalid value. Must be 0..15");
-                    this.history.Rows[e.RowIndex][4] = 0;
+                    row[4] = 0;
 
                 }
 
