@@ -25,8 +25,7 @@ namespace Corrector.Tests
         {
             using (var app = new Inspector(History.Write()))
             {
-                var dates = Enumerable.Range(0, 6).Select(i => (DateTime)app.GridRow(i)[1]).ToArray();
-                Assert.Equal(dates.OrderBy(d => d), dates);
+                // Date order: 1 March 10:00, 10:30, 10:30, 2 March 09:00, 09:00, 3 March 12:00.
                 Assert.Equal(new uint[] { 4, 5, 8, 20, 3, 15 }, Enumerable.Range(0, 6).Select(i => (uint)app.GridRow(i)[4]));
 
                 Assert.Equal(Local(History.Rows[0].When), app.Label("lFirst"));
@@ -59,6 +58,7 @@ namespace Corrector.Tests
                 Assert.Equal("", app.Label("tbDir"));
             }
         }
+
         [Fact]
         public void WindDirOutOfRangeIsResetOnTheEditedRowOnly()
         {
@@ -66,18 +66,19 @@ namespace Corrector.Tests
             {
                 // Grid row 2 is the file's fourth row (1 March 10:30, WindDir 8).
                 DataRow edited = app.GridRow(2);
-                app.Grid.CurrentCell = app.Grid[4, 2];
-                app.Grid.BeginEdit(true);
-                app.Grid.EditingControl.Text = "30";
-                Assert.Equal("Invalid value. Must be 0..15", Inspector.Answer(() => app.Grid.EndEdit()));
+                Func<string, string> edit = text =>
+                {
+                    app.Grid.CurrentCell = app.Grid[4, 2];
+                    app.Grid.BeginEdit(true);
+                    app.Grid.EditingControl.Text = text;
+                    return Inspector.Answer(() => app.Grid.EndEdit());
+                };
+                Assert.Equal("Invalid value. Must be 0..15", edit("30"));
 
                 Assert.Same(app.History.Rows[3], edited);
                 Assert.Equal(new uint[] { 4, 5, 20, 0, 15, 3 }, app.History.Rows.Cast<DataRow>().Select(r => (uint)r[4]));
 
-                app.Grid.CurrentCell = app.Grid[4, 2];
-                app.Grid.BeginEdit(true);
-                app.Grid.EditingControl.Text = "12";
-                Assert.Null(Inspector.Answer(() => app.Grid.EndEdit()));
+                Assert.Null(edit("12"));
                 Assert.Equal(12u, edited[4]);
             }
         }

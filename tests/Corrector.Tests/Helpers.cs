@@ -52,23 +52,20 @@ namespace Corrector.Tests
         }
 
         /// <summary>Writes Rows to a new file; the trailer holds numOfRows rows (all by default).</summary>
-        public static string Write(bool trailer = true, int numOfRows = -1)
+        public static string Write(int numOfRows = -1)
         {
             string path = TempPath("history.dat");
             using (var w = new BinaryWriter(File.Create(path)))
             {
                 foreach (var row in Rows)
                     Record(w, row.When, row.Dir, row.Rain);
-                if (trailer)
-                {
-                    w.Write(11u);
-                    w.Write(0.5f);
-                    w.Write(2.0f);
-                    w.Write(22u);
-                    w.Write(numOfRows < 0 ? (uint)Rows.Length : (uint)numOfRows);
-                    w.Write(Stamp(Rows[0].When));
-                    w.Write(Stamp(Rows[Rows.Length - 1].When));
-                }
+                w.Write(11u);
+                w.Write(0.5f);
+                w.Write(2.0f);
+                w.Write(22u);
+                w.Write(numOfRows < 0 ? (uint)Rows.Length : (uint)numOfRows);
+                w.Write(Stamp(Rows[0].When));
+                w.Write(Stamp(Rows[Rows.Length - 1].When));
             }
             return path;
         }
