@@ -58,10 +58,16 @@ namespace eWS2300
                         // The buffer is pinned so PtrToStructure can copy the raw bytes into the
                         // record layout.
                         GCHandle handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
-                        CRecord.record record = (CRecord.record)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(CRecord.record));
+                        try
+                        {
+                            CRecord.record record = (CRecord.record)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(CRecord.record));
 
-                        addRow(record, dataTable);                      
-                        handle.Free();
+                            addRow(record, dataTable);                      
+                        }
+                        finally
+                        {
+                            handle.Free();
+                        }
                     }
                 }
             }
@@ -111,9 +117,9 @@ namespace eWS2300
                 long fileLength = inFile.BaseStream.Length;
                 int i = 0;
 
-                // PeekChar decodes a character to test for end of stream, so the loop runs until
-                // no bytes remain; a short final record throws and returns false.
-                while(inFile.PeekChar() != -1)
+                // The loop runs until no bytes remain; a short final record throws and returns
+                // false.
+                while(inFile.BaseStream.Position < fileLength)
                 {
                     byte[] bytes = inFile.ReadBytes(size);
                     if(bytes.Length < size)
@@ -121,10 +127,16 @@ namespace eWS2300
                         throw new Exception();
                     }
                     GCHandle handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
-                    CRecord.record record = (CRecord.record)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(CRecord.record));
+                    try
+                    {
+                        CRecord.record record = (CRecord.record)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(CRecord.record));
 
-                    addRow(record, dataTable);
-                    handle.Free();
+                        addRow(record, dataTable);
+                    }
+                    finally
+                    {
+                        handle.Free();
+                    }
 
                     // Progress and cancellation are checked only every 500 records, including the
                     // first, to keep ReportProgress calls rare on long files.

@@ -7,7 +7,7 @@ namespace eWS2300 {
         //Implementation from inverse engineering of given decoding
         //functions didn't work. Here C# BinaryWriter-class comes into 
         //operation.
-        public static bool write (string fileName, System.Data.DataTable dataTable, CRecord.info info) {
+        public static bool write (string fileName, System.Data.DataTable dataTable, ref CRecord.info info) {
 
             UInt32 firstTimestamp = 0;
             UInt32 lastTimestamp = 0;
@@ -69,8 +69,7 @@ namespace eWS2300 {
                     // describe all rows written.
                     file.Write((UInt32)dataTable.Rows.Count);
                     file.Write(firstTimestamp);
-                    // This updates the caller's info with the file's first/last timestamps. If
-                    // info is a struct, the change is made to the local copy only.
+                    // This updates the caller's info with the file's first/last timestamps.
                     info.firstTimestamp = firstTimestamp;
                     file.Write(lastTimestamp);
                     info.lastTimestamp = lastTimestamp;

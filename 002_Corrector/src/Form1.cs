@@ -1388,7 +1388,7 @@ namespace Corrector
                 this.sfd1.FileName = System.IO.Path.ChangeExtension(this.tbDir.Text, ".new.dat");
                 if (this.sfd1.ShowDialog() == DialogResult.OK)
                 {
-                    CWriter.write(this.sfd1.FileName, this.history, this.info);
+                    CWriter.write(this.sfd1.FileName, this.history, ref this.info);
                 }
 
             }

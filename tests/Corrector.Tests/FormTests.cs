@@ -112,7 +112,8 @@ namespace Corrector.Tests
                 Assert.Equal(Path.ChangeExtension(path, ".new.dat"), proposed);
                 Assert.False(File.Exists(proposed));
 
-                Assert.True(CWriter.write(proposed, app.History, app.Get<CRecord.info>("info")));
+                CRecord.info info = app.Get<CRecord.info>("info");
+                Assert.True(CWriter.write(proposed, app.History, ref info));
                 using (var again = new Inspector(proposed))
                 {
                     Assert.Equal(app.History.Rows.Cast<DataRow>().Select(r => r.ItemArray), again.History.Rows.Cast<DataRow>().Select(r => r.ItemArray));
