@@ -14,6 +14,7 @@ namespace Corrector
         private const int space = 4;
         private const int firstLine = 27;
         private int MinGridHeight = 0;
+        private int MinClientHeight = 0;
         /// <summary>
         /// Compass points in clockwise order; the value times 22.5 gives degrees.
         /// </summary>
@@ -119,9 +120,10 @@ namespace Corrector
             this.InitializeComponent();
             this.ClearInfoBox();
             this.ClearStatistics();
-            // This is captured before DisplayBands changes pgrid.Height, so each later resize
-            // starts from the designer height and does not accumulate.
+            // These are captured before DisplayBands changes pgrid.Height, so each later resize
+            // starts from the designer heights and does not accumulate.
             this.MinGridHeight = this.pgrid.Height;
+            this.MinClientHeight = this.ClientSize.Height;
             this.DisplayBands();
         }
 
@@ -1249,9 +1251,10 @@ namespace Corrector
             if (this.dataGridMenu.Checked)
             {
                 this.pgrid.Top = top;
-                // The grid takes over the height of every hidden band plus its gap. Hiding the
-                // 80-pixel summary turns a 247-pixel grid into 247 + 80 + 4 = 331.
-                this.pgrid.Height = this.MinGridHeight
+                // The grid takes over the height of every hidden band plus its gap, and keeps what
+                // the window gained or lost since it was built. Hiding the 80-pixel summary turns
+                // a 247-pixel grid into 247 + 80 + 4 = 331.
+                this.pgrid.Height = this.MinGridHeight + this.ClientSize.Height - this.MinClientHeight
                   + (this.historyNameMenu.Checked ? 0 : this.tbDir.Height + Form1.space)
                   + (this.summaryRecordMenu.Checked ? 0 : this.gbSummary.Height + Form1.space)
                   + (this.statisticsMenu.Checked ? 0 : this.gbStats.Height + Form1.space);
@@ -1552,7 +1555,15 @@ namespace Corrector
                 e.Handled = true;
                 if (this.cbFields.SelectedItem == null)
                     return;
-                this.source.Position = this.source.Find(this.cbFields.SelectedItem.ToString(), this.tbSearch.Text);
+                try
+                {
+                    this.source.Position = this.source.Find(this.cbFields.SelectedItem.ToString(), this.tbSearch.Text);
+                }
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+                {
+                    // Text that does not convert to the field's type matches no row.
+                    this.source.Position = -1;
+                }
             }
         }
 
@@ -1564,7 +1575,16 @@ namespace Corrector
                 if (this.tbFilter.Text.Trim() == "")
                     this.source.RemoveFilter();
                 else
-                    this.source.Filter = this.tbFilter.Text;
+                {
+                    try
+                    {
+                        this.source.Filter = this.tbFilter.Text;
+                    }
+                    catch (InvalidExpressionException ex)
+                    {
+                        MessageBox.Show("Error: " + ex.Message);
+                    }
+                }
             }
         }
 

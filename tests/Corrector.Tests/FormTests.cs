@@ -198,6 +198,9 @@ namespace Corrector.Tests
                 app.Get<ComboBox>("cbFields").SelectedItem = "WindDir";
                 app.Enter("tbSearch", "20");
                 Assert.Equal(3, app.Source.Position);
+                // Text that is no number matches no row, as a number that is not there does.
+                app.Enter("tbSearch", "north");
+                Assert.Equal(0, app.Source.Position);
 
                 app.Click("unsortDataMenu");
                 Assert.Equal(app.History.Rows.Cast<DataRow>(), Enumerable.Range(0, 6).Select(app.GridRow));
@@ -205,6 +208,8 @@ namespace Corrector.Tests
                 app.Enter("tbFilter", "WindDir > 10");
                 Assert.Equal(new uint[] { 20, 15 }, Enumerable.Range(0, app.Source.Count).Select(i => (uint)app.GridRow(i)[4]));
                 app.Enter("tbFilter", " ");
+                Assert.Equal(6, app.Source.Count);
+                Assert.StartsWith("Error: ", Inspector.Answer(() => app.Enter("tbFilter", "WindDir >")));
                 Assert.Equal(6, app.Source.Count);
             }
         }
