@@ -1580,7 +1580,7 @@ namespace Corrector
                     {
                         this.source.Filter = this.tbFilter.Text;
                     }
-                    catch (InvalidExpressionException ex)
+                    catch (Exception ex)
                     {
                         MessageBox.Show("Error: " + ex.Message);
                     }

@@ -209,7 +209,7 @@ namespace Corrector.Tests
                 Assert.Equal(new uint[] { 20, 15 }, Enumerable.Range(0, app.Source.Count).Select(i => (uint)app.GridRow(i)[4]));
                 app.Enter("tbFilter", " ");
                 Assert.Equal(6, app.Source.Count);
-                Assert.StartsWith("Error: ", Inspector.Answer(() => app.Enter("tbFilter", "WindDir >")));
+                Assert.StartsWith("Error: ", Inspector.Answer(() => app.Enter("tbFilter", "Date > #noon#")));
                 Assert.Equal(6, app.Source.Count);
             }
         }
