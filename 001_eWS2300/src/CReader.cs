@@ -26,7 +26,7 @@ namespace eWS2300
             {
                 // Files shorter than 28 bytes are treated as empty: the table is cleared, info
                 // stays zeroed and the call still returns true.
-                if(inFile.BaseStream.Length >= 28)
+                if(inFile.BaseStream.Length >= CRecord.infoOffset)
                 {
                     inFile.BaseStream.Seek(-CRecord.infoOffset, SeekOrigin.End);
 
