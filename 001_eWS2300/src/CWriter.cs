@@ -27,18 +27,18 @@ namespace eWS2300 {
                     // Seconds since 1970 (UTC) plus the constant 0x83aa7e80, truncated to UInt32.
                     // For example, 0 seconds is stored as 0x83aa7e80, and a result at or above
                     // 2^32 does not fit.
-                    file.Write((UInt32)((double)ts.TotalSeconds + (double)0x83aa7e80));
+                    file.Write((UInt32)(ts.TotalSeconds + 0x83aa7e80));
                     //save records first and last timestamp to separate
                     //variable for ws-2000 file to have it also available
                     if (initialByteBlock)
                         {
                         // This is encoded exactly as in the record so the trailer matches the
                         // first record.
-                        firstTimestamp = (UInt32)((double)ts.TotalSeconds + (double)0x83aa7e80);
+                        firstTimestamp = (UInt32)(ts.TotalSeconds + 0x83aa7e80);
                         initialByteBlock = false;
                         }
                     //track las Unix-timestamp even after .dat-end is reached.
-                    lastTimestamp = (UInt32)((double)ts.TotalSeconds + (double)0x83aa7e80);
+                    lastTimestamp = (UInt32)(ts.TotalSeconds + 0x83aa7e80);
                     file.Write((float)dataTable.Rows[ndx][2]);         //tempIn
                     // The table holds wind speed in km/h and the file stores m/s. For example, 36
                     // km/h is written as 10.
@@ -104,7 +104,7 @@ namespace eWS2300 {
                     file.Write((UInt32)dataTable.Rows[ndx][0]);        //idx
                     //Unix-timestamp to Win8-SYSTEMTIME
                     TimeSpan ts = ((DateTime)dataTable.Rows[ndx][1]).ToUniversalTime() - new DateTime(1970, 1, 1);
-                    file.Write((UInt32)((double)ts.TotalSeconds + (double)0x83aa7e80));
+                    file.Write((UInt32)(ts.TotalSeconds + 0x83aa7e80));
                     file.Write((float)dataTable.Rows[ndx][2]);         //tempIn
                     file.Write((float)dataTable.Rows[ndx][3] / 3.6f);  //windSpeedLst [m/s]
                     file.Write((UInt32)dataTable.Rows[ndx][4]); //windDir
