@@ -10,7 +10,7 @@ namespace Corrector.Tests
     using Xunit;
 
     /// <summary>
-    /// The program's jobs, through the real Form1, its menu items and handlers.
+    /// What the program does, through the real Form1, its menu items and handlers.
     /// </summary>
     public class FormTests
     {
