@@ -82,6 +82,7 @@ namespace Corrector.Tests
                 Assert.Equal(12u, edited[4]);
             }
         }
+
         [Fact]
         public void BackupCopiesBesideTheFileAndAsksBeforeOverwriting()
         {
